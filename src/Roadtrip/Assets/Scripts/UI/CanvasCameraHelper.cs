@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace RoadTrip2017.UI
+{
+	public class CanvasCameraHelper : MonoBehaviour
+	{
+		public void Start()
+		{
+			Canvas canvas = base.GetComponent<Canvas>();
+			if (canvas != null && canvas.worldCamera == null)
+			{
+				canvas.worldCamera = Camera.main;
+			}
+		}
+	}
+}
