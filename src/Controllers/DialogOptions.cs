@@ -92,6 +92,8 @@ namespace RoadTrip2017.Controllers
 
       private void OnExitButtonClicked()
       {
+         dialogView.Close();
+
          var selectedLanguageInfo = dialogView.GetSelectedLanguageInfo();
          LocalizationManager.CurrentLanguageCode = selectedLanguageInfo.Code;
          Debug.LogFormat("LocalizationManager.CurrentLanguageCode {0}", LocalizationManager.CurrentLanguageCode);

@@ -1,6 +1,5 @@
 using RoadTrip2017.Game;
 using UnityEngine;
-using Utility;
 
 namespace RoadTrip2017.Controllers
 {

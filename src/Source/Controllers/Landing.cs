@@ -1,12 +1,10 @@
 using DG.Tweening;
 using GameKit.Misc;
-using GameKit.Services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using I2.Loc;
 using RoadTrip2017.Game;
-using RoadTrip2017.Services;
 using RoadTrip2017.User;
 using RoadTrip2017.Views;
 using Zenject;

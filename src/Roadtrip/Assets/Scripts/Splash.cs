@@ -54,7 +54,7 @@ namespace RoadTrip2017
 
 			SceneManager.sceneLoaded -= OnSceneLoaded;
 			SceneManager.sceneLoaded += OnSceneLoaded;
-			SceneManager.LoadSceneAsync("main", LoadSceneMode.Additive);
+			StartCoroutine(LoadPublisherScreens());
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@ using RoadTrip2017.Audio;
 using RoadTrip2017.Game;
 using RoadTrip2017.UI;
 using RoadTrip2017.User;
-using RoadTrip2017.Util;
 using RoadTrip2017.Views;
 using System.Collections.Generic;
 using System.Linq;
