@@ -1,0 +1,8 @@
+namespace RoadTrip2017.Game
+{
+	public enum GameMode
+	{
+		BlockSlide,
+		Mahjong
+	}
+}

@@ -1,0 +1,6 @@
+namespace RoadTrip2017.IAP
+{
+	public class InAppPurchaseManager
+	{
+	}
+}

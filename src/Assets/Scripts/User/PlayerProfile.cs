@@ -1,0 +1,8 @@
+namespace RoadTrip2017.User
+{
+	public class PlayerProfile
+	{
+		public string Id { get; set; }
+		public string Name { get; set; }
+	}
+}

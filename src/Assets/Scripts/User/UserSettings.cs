@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace RoadTrip2017.User
+{
+	public class UserSettings
+	{
+		private const string FileName = "settings.json";
+		private static readonly JsonSerializerSettings replace = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
+
+		[JsonProperty] private List<string> openedDialogs = new List<string>();
+		private readonly HashSet<string> askedDialogs = new HashSet<string>();
+
+		public string CurrentSceneName { get; set; }
+		public float BonusMapContainer { get; set; }
+		public bool IsBonusPuzzlesUnlocked { get; set; }
+		[JsonIgnore] public int MaxSpecialItems { get { return 3; } }
+		public float MusicVolume { get; set; } = 1f;
+		public float SfxVolume { get; set; } = 1f;
+		public bool IsPinchZoomEnabled { get; set; } = true;
+		public int GraphicsQuality { get; set; }
+		public bool IsFullScreen { get; set; }
+
+		public void Load(string path)
+		{
+			var fileName = Path.Combine(path, FileName);
+			JsonConvert.PopulateObject(JsonConvert.SerializeObject(new UserSettings()), this, replace);
+			if (File.Exists(fileName))
+			{
+				JsonConvert.PopulateObject(File.ReadAllText(fileName), this, replace);
+			}
+
+			askedDialogs.Clear();
+		}
+
+		public void Save(string path)
+		{
+			Directory.CreateDirectory(path);
+			File.WriteAllText(Path.Combine(path, FileName), JsonConvert.SerializeObject(this, Formatting.Indented));
+		}
+
+		public float ConvertToDb(float volume)
+		{
+			return volume > 0f ? Mathf.Max(-80f, 20f * Mathf.Log10(volume)) : -80f;
+		}
+
+		public void SetIsFirstTimeDialogOpened(string dialogName)
+		{
+			// the first call of a session only marks the dialog as asked; a later one records that it has opened
+			if (!askedDialogs.Add(dialogName) && !openedDialogs.Contains(dialogName))
+			{
+				openedDialogs.Add(dialogName);
+			}
+		}
+
+		public bool GetIsFirstTimeDialogOpened(string dialogName)
+		{
+			return openedDialogs.Contains(dialogName);
+		}
+	}
+}
