@@ -23,7 +23,10 @@ public static class Game
 	public static string StartAtMap(string dataPath = null)
 	{
 		var path = Start(dataPath);
-		Click("selectPlayerButton");
+		if (Program.Find("selectPlayerButton") != null)
+		{
+			Click("selectPlayerButton");
+		}
 		Click("startButton");
 		Program.Run(1);
 		Assert.Contains("map", Loaded());
