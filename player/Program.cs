@@ -22,7 +22,17 @@ public static class Program
 		string line;
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
 		{
-			var output = Command(line.Trim());
+			string output = null;
+			try
+			{
+				output = Command(line.Trim());
+			}
+			catch (Exception e)
+			{
+				// as Unity's event system does, a handler's exception is logged and the game goes on
+				Debug.LogError(e);
+				Run(1);
+			}
 			if (output != null)
 			{
 				Console.Write(output.EndsWith("\n") ? output : output + "\n");
