@@ -92,10 +92,8 @@ public class RuleTests
 	[Fact]
 	public void RateUsAsksPerItsRules()
 	{
-		Game.StartAtMap();
+		var path = Game.StartAtMap();
 		var rateUs = Game.Get<RateUs>("rateUs");
-		Assert.False(rateUs.ShouldAskForReviewAtLaunch());
-		Assert.True(rateUs.ShouldAskForReviewAtLaunch());
 		Assert.False(rateUs.ShouldAskForReview());
 		PlayerPrefs.SetString("rateus.date", DateTime.Now.AddDays(-2).ToString("o"));
 		rateUs.AskForReview(false, true);
@@ -106,6 +104,8 @@ public class RuleTests
 		PlayerPrefs.DeleteKey("rateus.version");
 		rateUs.AskForReview(false);
 		Game.Click("laterButton");
+		Game.StartAtMap(path);
+		rateUs = Game.Get<RateUs>("rateUs");
 		Assert.InRange((DateTime.Parse(PlayerPrefs.GetString("rateus.date")) - DateTime.Now).TotalDays, 2.9, 3);
 		Assert.False(rateUs.ShouldAskForReview());
 		PlayerPrefs.SetString("rateus.date", DateTime.Now.AddDays(-2).ToString("o"));

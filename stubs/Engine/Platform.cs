@@ -105,7 +105,7 @@ namespace UnityEngine
 				if (prefs == null || loadedFrom != FileName)
 				{
 					loadedFrom = FileName;
-					prefs = File.Exists(FileName) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FileName)) : new Dictionary<string, object>();
+					prefs = File.Exists(FileName) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FileName), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }) : new Dictionary<string, object>();
 				}
 				return prefs;
 			}
