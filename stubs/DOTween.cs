@@ -9,13 +9,12 @@ namespace DG.Tweening
 {
 	public delegate void TweenCallback();
 
-	public enum Ease { Linear, OutQuad, InOutQuad, OutBack, OutCubic }
+	public enum Ease { OutQuad }
 
 	public abstract class Tween
 	{
 		internal float duration;
 		internal float elapsed;
-		internal Ease ease = Ease.OutQuad;
 		internal TweenCallback onComplete;
 		internal Sequence owner;
 		internal float position;
@@ -94,7 +93,7 @@ namespace DG.Tweening
 		internal override void Goto(float time)
 		{
 			apply = apply ?? make(null);
-			apply(DOTween.Evaluate(ease, time < duration ? time / duration : 1));
+			apply(DOTween.Evaluate(time < duration ? time / duration : 1));
 		}
 	}
 
@@ -167,22 +166,9 @@ namespace DG.Tweening
 			driver = null;
 		}
 
-		internal static float Evaluate(Ease ease, float p)
+		internal static float Evaluate(float p)
 		{
-			var q = 1 - p;
-			switch (ease)
-			{
-				case Ease.Linear:
-					return p;
-				case Ease.InOutQuad:
-					return p < 0.5f ? 2 * p * p : 1 - 2 * q * q;
-				case Ease.OutBack:
-					return 1 - 2.70158f * q * q * q + 1.70158f * q * q;
-				case Ease.OutCubic:
-					return 1 - q * q * q;
-				default:
-					return 1 - q * q;
-			}
+			return 1 - (1 - p) * (1 - p);
 		}
 
 		private sealed class Driver : MonoBehaviour
@@ -204,7 +190,6 @@ namespace DG.Tweening
 	{
 		public static T SetEase<T>(this T t, Ease ease) where T : Tween
 		{
-			t.ease = ease;
 			return t;
 		}
 

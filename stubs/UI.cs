@@ -13,7 +13,6 @@ namespace UnityEngine.Events
 		protected readonly List<TAction> listeners = new List<TAction>();
 
 		public void AddListener(TAction call) { listeners.Add(call); }
-		public void RemoveListener(TAction call) { listeners.Remove(call); }
 		public void RemoveAllListeners() { listeners.Clear(); }
 	}
 
@@ -138,7 +137,6 @@ namespace UnityEngine.UI
 	public class ScrollRect : MonoBehaviour
 	{
 		public float horizontalNormalizedPosition { get; set; }
-		public float verticalNormalizedPosition { get; set; }
 	}
 
 	public abstract class LayoutGroup : MonoBehaviour
@@ -149,9 +147,9 @@ namespace UnityEngine.UI
 
 	public class GridLayoutGroup : LayoutGroup
 	{
-		public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-		public enum Axis { Horizontal, Vertical }
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+		public enum Corner { UpperLeft }
+		public enum Axis { Vertical }
+		public enum Constraint { FixedRowCount }
 
 		[field: SerializeField] public Vector2 cellSize { get; set; }
 		[field: SerializeField] public Vector2 spacing { get; set; }

@@ -38,11 +38,6 @@ namespace Zenject
 			return Bind<T>().FromInstance(instance);
 		}
 
-		public T Resolve<T>()
-		{
-			return (T)Resolve(typeof(T), "", false);
-		}
-
 		public void Inject(object injectable)
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

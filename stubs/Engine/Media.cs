@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public class Texture2D : Object
 	{
-		private Color[] pixels;
-
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
@@ -23,8 +21,6 @@ namespace UnityEngine
 			var png = Png.Open(data);
 			width = png.Width;
 			height = png.Height;
-			pixels = Enumerable.Range(0, width * height).Select(i => png.GetPixel(i % width, height - 1 - i / width))
-				.Select(p => new Color(p.R / 255f, p.G / 255f, p.B / 255f, p.A / 255f)).ToArray();
 			return true;
 		}
 
@@ -33,10 +29,9 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture, rect = rect }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { rect = rect }; }
 	}
 
 	public sealed class AudioClip : Object { }
@@ -47,7 +42,6 @@ namespace UnityEngine
 
 		[field: SerializeField] public AudioClip clip { get; set; }
 		[field: SerializeField] public bool loop { get; set; }
-		public bool isPlaying { get; private set; }
 
 		public float volume
 		{
@@ -61,13 +55,11 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			isPlaying = clip != null;
 			Say("play " + Name(clip) + (loop ? " looped" : ""));
 		}
 
 		public void PlayDelayed(float delay)
 		{
-			isPlaying = clip != null;
 			Say("play " + Name(clip) + " in " + delay + " s");
 		}
 
@@ -78,7 +70,6 @@ namespace UnityEngine
 
 		public void Stop()
 		{
-			isPlaying = false;
 			Say("stop");
 		}
 

@@ -57,7 +57,6 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
 		public float distance { get; internal set; }
 	}
 
@@ -72,7 +71,7 @@ namespace UnityEngine
 				var t = collider.Hit(origin, direction);
 				if (t <= distance && t < (hit.collider == null ? float.PositiveInfinity : hit.distance))
 				{
-					hit = new RaycastHit2D { collider = collider, point = origin + direction * t, distance = t };
+					hit = new RaycastHit2D { collider = collider, distance = t };
 				}
 			}
 			return hit;

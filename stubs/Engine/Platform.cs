@@ -79,10 +79,8 @@ namespace UnityEngine
 		private static string FileName { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 
 		public static int GetInt(string key, int defaultValue = 0) { var v = Get(key); return v is long || v is int ? Convert.ToInt32(v) : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { var v = Get(key); return v is double || v is float ? Convert.ToSingle(v) : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Get(key) as string ?? defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Get(key) != null; }
 		public static void DeleteKey(string key) { Set(key, null); }

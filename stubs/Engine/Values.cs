@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's value types, math helpers, enums and attributes.
 using System;
-using System.Linq;
 #pragma warning disable 660, 661
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
 		}
 
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
 		public static Vector2 up { get { return new Vector2(0, 1); } }
 		public static Vector2 down { get { return new Vector2(0, -1); } }
 		public static Vector2 left { get { return new Vector2(-1, 0); } }
@@ -28,7 +26,6 @@ namespace UnityEngine
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
 		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
 		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 	}
 
@@ -72,7 +69,6 @@ namespace UnityEngine
 
 		public static Color white { get { return new Color(1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 	}
 
 	public struct Rect
@@ -98,7 +94,6 @@ namespace UnityEngine
 	{
 		public int left, right, top, bottom;
 
-		public int horizontal { get { return left + right; } }
 		public int vertical { get { return top + bottom; } }
 	}
 
@@ -118,11 +113,6 @@ namespace UnityEngine
 
 	public static class ColorUtility
 	{
-		public static string ToHtmlStringRGB(Color color)
-		{
-			return string.Concat(new[] { color.r, color.g, color.b }.Select(v => ((int)Math.Round(Mathf.Clamp01(v) * 255)).ToString("X2")));
-		}
-
 		public static bool TryParseHtmlString(string htmlString, out Color color)
 		{
 			var s = htmlString ?? "";
@@ -139,9 +129,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum TextAnchor { UpperLeft }
+	public enum RuntimePlatform { Android = 11 }
+	public enum LogType { Error, Warning = 2, Log }
 	public class SerializeField : Attribute { }
 	public class HideInInspector : Attribute { }
 
