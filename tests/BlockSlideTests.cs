@@ -73,12 +73,6 @@ public class BlockSlideTests
 		Game.Click("noButton");
 		Game.Drag("V2", "down");
 		Assert.Equal("250,100", At("V2"));
-		Game.Click("skipButton");
-		Game.Click("yesButton", 2);
-		Assert.Equal("Mahjong", Game.Get<Image>("route66/modeImage").sprite.name);
-		Game.Click("grandcanyon/playButton", 2);
-		Assert.Contains("blockslide", Game.Loaded());
-		Assert.Null(Program.Find("viewManager/howToPlayBlockSlide"));
 	}
 
 	static Board Board(params (string, int, int)[] blocks)

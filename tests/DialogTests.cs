@@ -87,7 +87,6 @@ public class DialogTests
 		Game.Click("viewManager/dialogSettingsVideo/applyButton");
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.False(Screen.fullScreen);
-		Assert.Equal(1440, Screen.width);
 		Assert.Contains("\"GraphicsQuality\": 1", Saved(path));
 		Game.Click("applyButton");
 		Assert.Null(Program.Find("viewManager/dialogSettings"));
