@@ -19,10 +19,11 @@ namespace RoadTrip2017.Game
 		[Inject] private MusicPlayer musicPlayer;
 
 		private string puzzleScene;
+		private string map = "map";
 
 		public event Action<float> AsyncLoadingEvent;
 
-		public string Map { get; set; } = "map";
+		public string Map { get { return map; } set { map = value; } }
 		public string ResourcePath { get; set; }
 		public bool IsPuzzleSkipped { get; set; }
 		public bool IsFromLaunch { get; set; }

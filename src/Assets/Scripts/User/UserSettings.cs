@@ -17,11 +17,18 @@ namespace RoadTrip2017.User
 		public float BonusMapContainer { get; set; }
 		public bool IsBonusPuzzlesUnlocked { get; set; }
 		[JsonIgnore] public int MaxSpecialItems { get { return 3; } }
-		public float MusicVolume { get; set; } = 1f;
-		public float SfxVolume { get; set; } = 1f;
-		public bool IsPinchZoomEnabled { get; set; } = true;
+		public float MusicVolume { get; set; }
+		public float SfxVolume { get; set; }
+		public bool IsPinchZoomEnabled { get; set; }
 		public int GraphicsQuality { get; set; }
 		public bool IsFullScreen { get; set; }
+
+		public UserSettings()
+		{
+			MusicVolume = 1f;
+			SfxVolume = 1f;
+			IsPinchZoomEnabled = true;
+		}
 
 		public void Load(string path)
 		{
