@@ -86,6 +86,16 @@ public class MahjongTests
 		Assert.Null(Program.Find("dialogReshuffle/closeButton"));
 		Game.Click("dialogNoMoreMoves/closeButton", 2);
 		Assert.Equal(new[] { "main", "map" }, Game.Loaded());
+		gameManager.LoadPuzzleMode(PuzzleMode.Mahjong, "Mahjong/Bonus2", () => gameManager.UnloadMap("map"));
+		Game.Click("closeButton", 3);
+		Game.Click("Tile15");
+		Game.Click("Tile21");
+		Game.Click("Tile7");
+		Game.Click("hintButton", 0);
+		var pair = Hinted();
+		Assert.Equal(2, pair.Length);
+		Assert.Contains("Tile7", pair);
+		Assert.Equal(Face(pair[0]), Face(pair[1]));
 	}
 
 	static TilesBase Deal(bool shuffled, out List<Tile> tiles)

@@ -616,7 +616,7 @@ namespace RoadTrip2017.Controllers
 
 			if(selectedTile1 != null)
 			{
-				hintPair = matchingPairs.SingleOrDefault(tilePair => tilePair.Contains(selectedTile1));
+				hintPair = matchingPairs.FirstOrDefault(tilePair => tilePair.Contains(selectedTile1));
 				
 				if(hintPair == null)
 				{
