@@ -37,14 +37,17 @@ public class LaunchTests
 		var root = Directory.GetParent(Application.dataPath).FullName;
 		var config = Path.Combine(root, "config.json");
 		var image = Path.Combine(root, "pub.png");
+		var second = Path.Combine(root, "pub2.png");
 		File.WriteAllBytes(image, PngBuilder.Create(4, 4, false).Save());
-		File.WriteAllText(config, "{\"splashScreens\": [{\"imagePath\": \"missing.png\", \"backgroundColor\": \"#FF0000\", \"duration\": 1}, {\"imagePath\": \"pub.png\", \"backgroundColor\": \"#102030\", \"duration\": 1}]}");
+		File.WriteAllBytes(second, PngBuilder.Create(8, 4, false).Save());
+		File.WriteAllText(config, "{\"splashScreens\": [{\"imagePath\": \"missing.png\", \"backgroundColor\": \"#FF0000\", \"duration\": 1}, {\"imagePath\": \"pub.png\", \"backgroundColor\": \"#102030\", \"duration\": 1}, {\"imagePath\": \"pub2.png\", \"backgroundColor\": \"#405060\", \"duration\": 1}]}");
 		try
 		{
 			var screens = Splash();
 			Assert.Contains("pub: image - #102030, alpha 1\n       image: image 4x4\n       left: image - #102030\n       right: image - #102030\n   devGroup: alpha 0\n", screens);
+			Assert.Contains("[splash]\n SceneContext\n Splash\n   canvasGroup: alpha 1\n     pub2: image - #405060, alpha 1\n", screens);
 			Assert.DoesNotContain("missing", screens);
-			Assert.Contains("pub: image - #102030, alpha 0", screens);
+			Assert.Contains("pub2: image - #405060, alpha 0", screens);
 			Assert.Contains("devGroup: alpha 1", screens);
 			Assert.Equal(new[] { "main", "landing" }, Game.Loaded());
 		}
@@ -52,6 +55,7 @@ public class LaunchTests
 		{
 			File.Delete(config);
 			File.Delete(image);
+			File.Delete(second);
 		}
 	}
 }

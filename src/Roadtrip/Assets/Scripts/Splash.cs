@@ -163,10 +163,6 @@ namespace RoadTrip2017
 			log.LogFormat(LogType.Log, "elapsed {0:00}:{1:00}.{2:00}",
 			          stopwatch.Elapsed.Minutes, stopwatch.Elapsed.Seconds, stopwatch.Elapsed.Milliseconds / 10);
 
-			/*wait for secs */
-			float delay = splashInfo.Duration;
-			yield return YieldHelpers.Get(delay);
-
 			if(previousGroup != null)
 			{
 				// fade in this image
@@ -176,6 +172,10 @@ namespace RoadTrip2017
 				// destroy previous group
 				Destroy(previousGroup.gameObject);
 			}
+
+			/*wait for secs */
+			float delay = splashInfo.Duration;
+			yield return YieldHelpers.Get(delay);
 
 			yield break;
 		}
