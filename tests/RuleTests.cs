@@ -76,6 +76,7 @@ public class RuleTests
 		profiles.Add(profiles.CreateNewPlayerProfile("B"));
 		profiles.ChangePlayerProfile(profiles.Profiles[1]);
 		Assert.True(howTo.GetCanShow());
+		Assert.True(howTo.GetCanShow());
 		Game.StartAtMap(path);
 		Game.Click("route66/playButton", 2);
 		Game.Click("howToPlayBlockSlide(Clone)/closeButton");

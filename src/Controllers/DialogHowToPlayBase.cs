@@ -11,8 +11,6 @@ namespace RoadTrip2017.Controllers
 
       public bool GetCanShow()
       {
-         userSettings.SetIsFirstTimeDialogOpened(dialogPrefab.name);
-         userSettings.Save(playerProfiles.GetPlayerProfileDataPath());
          return !userSettings.GetIsFirstTimeDialogOpened(dialogPrefab.name);
       }
 

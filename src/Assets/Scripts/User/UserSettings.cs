@@ -11,7 +11,6 @@ namespace RoadTrip2017.User
 		private static readonly JsonSerializerSettings replace = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
 		[JsonProperty] private List<string> openedDialogs = new List<string>();
-		private readonly HashSet<string> askedDialogs = new HashSet<string>();
 
 		public string CurrentSceneName { get; set; }
 		public float BonusMapContainer { get; set; }
@@ -38,8 +37,6 @@ namespace RoadTrip2017.User
 			{
 				JsonConvert.PopulateObject(File.ReadAllText(fileName), this, replace);
 			}
-
-			askedDialogs.Clear();
 		}
 
 		public void Save(string path)
@@ -55,8 +52,7 @@ namespace RoadTrip2017.User
 
 		public void SetIsFirstTimeDialogOpened(string dialogName)
 		{
-			// the first call of a session only marks the dialog as asked; a later one records that it has opened
-			if (!askedDialogs.Add(dialogName) && !openedDialogs.Contains(dialogName))
+			if (!openedDialogs.Contains(dialogName))
 			{
 				openedDialogs.Add(dialogName);
 			}
