@@ -1,4 +1,5 @@
 using System.IO;
+using RoadTrip2017;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -88,12 +89,18 @@ public class MapTests
 		try
 		{
 			Game.Click("dialogRateUs(Clone)/yesButton");
+			Assert.Equal("1.0", PlayerPrefs.GetString("rateus.version"));
+			PlayerPrefs.DeleteKey("rateus.version");
+			Application.platform = RuntimePlatform.IPhonePlayer;
+			Game.Get<RateUs>("rateUs").PromptForReview();
+			Game.Click("dialogRateUs(Clone)/yesButton");
 		}
 		finally
 		{
 			System.Console.SetError(console);
 		}
 		Assert.Contains(".startActivity(new android.content.Intent(android.content.Intent.ACTION_VIEW, android.net.Uri.parse(\"market://details?id=com.alrovia.roadtrip2017\")))", error.ToString());
+		Assert.Contains("[url] itms-apps://itunes.apple.com/app/id", error.ToString());
 		Assert.Equal("1.0", PlayerPrefs.GetString("rateus.version"));
 		Assert.Null(Program.Find("dialogRateUs(Clone)"));
 	}

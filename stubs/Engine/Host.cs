@@ -94,6 +94,7 @@ namespace UnityEngine
 			lastFrame = -1;
 			Time.time = Time.deltaTime = Time.frameCount = 0;
 			QuitRequested = false;
+			Application.platform = RuntimePlatform.Android;
 			Screen.SetResolution(1920, 1080, true);
 			QualitySettings.SetQualityLevel(2);
 			SceneManager.Reset();

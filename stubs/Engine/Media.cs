@@ -95,6 +95,10 @@ namespace UnityEngine
 
 		protected AndroidJavaObject(string description, bool described)
 		{
+			if (Application.platform != RuntimePlatform.Android)
+			{
+				throw new Exception("no Java VM on " + Application.platform);
+			}
 			this.description = description;
 		}
 

@@ -37,7 +37,8 @@ namespace UnityEngine
 		public static string version { get { return "1.0"; } }
 		public static string identifier { get { return "com.alrovia.roadtrip2017"; } }
 		public static string unityVersion { get { return "2017.4"; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+		public static void OpenURL(string url) { Debug.Log("[url] " + url); }
 		public static void Quit() { Host.QuitRequested = true; }
 	}
 

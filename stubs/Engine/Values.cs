@@ -130,7 +130,7 @@ namespace UnityEngine
 	}
 
 	public enum TextAnchor { UpperLeft }
-	public enum RuntimePlatform { Android = 11 }
+	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, WSAPlayerX86 = 18, WSAPlayerX64 = 19, WSAPlayerARM = 20 }
 	public enum LogType { Error, Warning = 2, Log }
 	public class SerializeField : Attribute { }
 	public class HideInInspector : Attribute { }

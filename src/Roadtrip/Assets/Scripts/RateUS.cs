@@ -212,16 +212,33 @@ namespace RoadTrip2017
 
 		private void RequestReview()
 		{
-			AndroidJavaClass jcUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject joCurrentActivity = jcUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+			switch (Application.platform)
+			{
+				case RuntimePlatform.IPhonePlayer:
+					Application.OpenURL("itms-apps://itunes.apple.com/app/id" + this.iOSAppId + "?action=write-review");
+					break;
+				case RuntimePlatform.OSXPlayer:
+					Application.OpenURL("macappstore://itunes.apple.com/app/id" + this.macOSAppId + "?action=write-review");
+					break;
+				case RuntimePlatform.WindowsPlayer:
+				case RuntimePlatform.WSAPlayerX86:
+				case RuntimePlatform.WSAPlayerX64:
+				case RuntimePlatform.WSAPlayerARM:
+					Application.OpenURL("ms-windows-store://review/?ProductId=" + this.windows10AppId);
+					break;
+				default:
+					AndroidJavaClass jcUnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+					AndroidJavaObject joCurrentActivity = jcUnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-			AndroidJavaClass jc = new AndroidJavaClass("android.net.Uri");
-			AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("parse", "market://details?id=" + Application.identifier);
+					AndroidJavaClass jc = new AndroidJavaClass("android.net.Uri");
+					AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("parse", "market://details?id=" + Application.identifier);
 
-			AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
-			AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<AndroidJavaObject>("ACTION_VIEW"), jo);
+					AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
+					AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent", intentClass.GetStatic<AndroidJavaObject>("ACTION_VIEW"), jo);
 
-			joCurrentActivity.Call("startActivity", intentObject);
+					joCurrentActivity.Call("startActivity", intentObject);
+					break;
+			}
 
 			OnReviewPromptCompleted();
 		}
