@@ -40,7 +40,11 @@ namespace RoadTrip2017.MiniGames.BlockSlide
 
 		protected void Awake()
 		{
-			box = GetComponent<BoxCollider2D>() ?? gameObject.AddComponent<BoxCollider2D>();
+			box = GetComponent<BoxCollider2D>();
+			if (box == null)
+			{
+				box = gameObject.AddComponent<BoxCollider2D>();
+			}
 			box.size = new Vector2(width * cellSize.x, height * cellSize.y);
 			shadowOffset = shadow.anchoredPosition;
 		}
