@@ -155,7 +155,7 @@ namespace RoadTrip2017
 				background.color = splashInfo.BackgroundColor;
 			}
 
-			this.BuildFillSizes(this.pubGroup.transform, new Vector2(texture.width, texture.height), splashInfo.BackgroundColor);
+			this.BuildFillSides(this.pubGroup.transform, new Vector2(texture.width, texture.height), splashInfo.BackgroundColor);
 
 			this.loading.gameObject.SetActive(false);
 
@@ -183,7 +183,7 @@ namespace RoadTrip2017
 		/// <summary>
 		/// Create fill sides
 		/// </summary>
-		private void BuildFillSizes(Transform parent, Vector2 imageSize, Color backgroundColor)
+		private void BuildFillSides(Transform parent, Vector2 imageSize, Color backgroundColor)
 		{
 			float scale;
 			Vector2 screenSize = this.canvasGroup.GetComponent<RectTransform>().sizeDelta;
@@ -253,28 +253,28 @@ namespace RoadTrip2017
 		/// </summary>
 		private void BuildLeftAndRight(Transform parent, float width, Color backgroundColor, bool isLeft)
 		{
-			var GameObjectLeftFill = new GameObject(isLeft ? "left" : "right", typeof (Image));
-			GameObjectLeftFill.transform.SetParent(parent);
+			var gameObjectLeftAndRight = new GameObject(isLeft ? "left" : "right", typeof (Image));
+			gameObjectLeftAndRight.transform.SetParent(parent);
 
-			Image imageLeftFill = GameObjectLeftFill.GetComponent<Image>();
-			imageLeftFill.color = backgroundColor;
+			Image imageLeftAndRight = gameObjectLeftAndRight.GetComponent<Image>();
+			imageLeftAndRight.color = backgroundColor;
 
-			RectTransform rectTransformLeftFill = GameObjectLeftFill.GetComponent<RectTransform>();
-			rectTransformLeftFill.localScale = Vector3.one;
+			RectTransform rectTransformLeftAndRight = gameObjectLeftAndRight.GetComponent<RectTransform>();
+			rectTransformLeftAndRight.localScale = Vector3.one;
 
 			if (isLeft)
 			{
-				rectTransformLeftFill.anchorMin = new Vector2(0, 0);
-				rectTransformLeftFill.anchorMax = new Vector2(0, 1);
+				rectTransformLeftAndRight.anchorMin = new Vector2(0, 0);
+				rectTransformLeftAndRight.anchorMax = new Vector2(0, 1);
 			}
 			else
 			{
-				rectTransformLeftFill.anchorMin = new Vector2(1, 0);
-				rectTransformLeftFill.anchorMax = new Vector2(1, 1);
+				rectTransformLeftAndRight.anchorMin = new Vector2(1, 0);
+				rectTransformLeftAndRight.anchorMax = new Vector2(1, 1);
 			}
 
-			rectTransformLeftFill.sizeDelta = new Vector2(width, 0);
-			rectTransformLeftFill.anchoredPosition = new Vector2((isLeft ? width : -width) * 0.5f, 0);
+			rectTransformLeftAndRight.sizeDelta = new Vector2(width, 0);
+			rectTransformLeftAndRight.anchoredPosition = new Vector2((isLeft ? width : -width) * 0.5f, 0);
 		}
 
 		private void OnSceneLoaded(Scene scene, LoadSceneMode sceneMode)

@@ -51,7 +51,7 @@ namespace RoadTrip2017.Controllers
             return;
          }
 
-         var foundPlayer = playerCells.SingleOrDefault(player1 => player1.Id.Equals(playerProfiles.Current.Id));
+         var foundPlayer = playerCells.SingleOrDefault(cell => cell.Id.Equals(playerProfiles.Current.Id));
          if (foundPlayer != null)
          {
             OnSelectPlayerProfileEvent(foundPlayer);
@@ -74,7 +74,7 @@ namespace RoadTrip2017.Controllers
             playerCell.SetEnableDelete(playerCells.Count > 1);
          }
 
-         var selectedPlayer = playerCells.SingleOrDefault(player1 => player1.IsSelected);
+         var selectedPlayer = playerCells.SingleOrDefault(cell => cell.IsSelected);
          if (selectedPlayer == null)
          {
             playerCells.First().ShowSelected(true);
@@ -89,10 +89,10 @@ namespace RoadTrip2017.Controllers
          var spacing = layout.spacing;
          var paddingVertical = layout.padding.vertical;
 
-         var width = paddingVertical + playerCells.Count * 100 + (playerCells.Count - 1) * spacing;
+         var height = paddingVertical + playerCells.Count * 100 + (playerCells.Count - 1) * spacing;
 
          dialogView.Content.sizeDelta =
-            new Vector2(dialogView.Content.sizeDelta.x, width);
+            new Vector2(dialogView.Content.sizeDelta.x, height);
       }
 
       private void CreatePlayer(PlayerProfile playerProfile)
@@ -130,7 +130,7 @@ namespace RoadTrip2017.Controllers
 
       private void OnSelectPlayerButtonClicked()
       {
-         var selectedPlayer = playerCells.SingleOrDefault(player1 => player1.IsSelected);
+         var selectedPlayer = playerCells.SingleOrDefault(cell => cell.IsSelected);
          if (selectedPlayer != null)
          {
             SelectedPlayerProfile = playerProfiles.GetPlayerProfileWithId(selectedPlayer.Id);
@@ -151,14 +151,14 @@ namespace RoadTrip2017.Controllers
 
       private string GetNewPlayerName()
       {
-         bool isExistingPlayerName;
+         bool isNewPlayerName;
          string playerName;
          var count = 1;
          do
          {
             playerName = string.Format("Player{0}", count++);
-            isExistingPlayerName = !GetHasPlayerName(playerName);
-         } while (!isExistingPlayerName);
+            isNewPlayerName = !GetHasPlayerName(playerName);
+         } while (!isNewPlayerName);
 
          return playerName;
       }

@@ -27,13 +27,13 @@ namespace RoadTrip2017.Controllers
          dialogView.SfxSlider.onValueChanged.AddListener(OnSfxVolumeChanged);
 
          dialogView.CancelButton.onClick.RemoveAllListeners();
-         dialogView.CancelButton.onClick.AddListener(OnCancelButtonCLicked);
+         dialogView.CancelButton.onClick.AddListener(OnCancelButtonClicked);
 
          dialogView.ApplyButton.onClick.RemoveAllListeners();
          dialogView.ApplyButton.onClick.AddListener(OnApplyButtonClicked);
       }
 
-      private void OnCancelButtonCLicked()
+      private void OnCancelButtonClicked()
       {
          OnSfxVolumeChanged(userSettings.SfxVolume);
          OnMusicVolumeChanged(userSettings.MusicVolume);

@@ -74,7 +74,7 @@ namespace RoadTrip2017.Controllers
 		private void OpenDialogSelectPlayer()
 		{
 			dialogSelectPlayer.Load();
-			dialogSelectPlayer.OnClose(delegate(DialogSelectPlayer player)
+			dialogSelectPlayer.OnClose(delegate(DialogSelectPlayer dialog)
 			{ 
 				if(dialogSelectPlayer.SelectedPlayerProfile != null && dialogSelectPlayer.SelectedPlayerProfile != playerProfiles.Current)
 				{

@@ -546,7 +546,7 @@ namespace RoadTrip2017.Controllers
 			{
 				dialogReshuffle.Load();
 				
-				dialogReshuffle.OnClose(delegate(DialogReshuffle reshuffle)
+				dialogReshuffle.OnClose(delegate(DialogReshuffle dialog)
 				{
 					StartShuffle(delegate
 					{
@@ -563,7 +563,7 @@ namespace RoadTrip2017.Controllers
 			{
 				dialogNoMoreMoves.Load();
 				
-				dialogNoMoreMoves.OnClose(delegate(DialogNoMoreMoves moves)
+				dialogNoMoreMoves.OnClose(delegate(DialogNoMoreMoves dialog)
 				{
 					ReturnToMap(false);
 				});

@@ -217,7 +217,7 @@ namespace RoadTrip2017.Controllers
             {
                 onBeforeOpen();
                 dialogHowToPlay.Load();
-                dialogHowToPlay.OnClose(options =>
+                dialogHowToPlay.OnClose(dialog =>
                 {
                     onAfterClose();
                 });
