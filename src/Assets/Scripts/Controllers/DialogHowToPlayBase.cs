@@ -6,7 +6,7 @@ using Zenject;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogHowToPlayBase : DialogBase<DialogHowToPlayBase, global::RoadTrip2017.Views.DialogHowToPlayBase>
+   public class DialogHowToPlayBase : DialogBase<DialogHowToPlayBase, Views.DialogHowToPlayBase>
    {
 
       public bool GetCanShow()

@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogNoMoreMoves : DialogBase<DialogNoMoreMoves, global::RoadTrip2017.Views.DialogNoMoreMoves>
+   public class DialogNoMoreMoves : DialogBase<DialogNoMoreMoves, Views.DialogNoMoreMoves>
    {
       public override void Setup()
       {

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogNotification : DialogBase<DialogNotification, global::RoadTrip2017.Views.DialogNotification>
+   public class DialogNotification : DialogBase<DialogNotification, Views.DialogNotification>
    {
       public override void Setup()
       {

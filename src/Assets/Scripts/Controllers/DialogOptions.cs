@@ -10,7 +10,7 @@ using Zenject;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogOptions : DialogBase<DialogOptions, global::RoadTrip2017.Views.DialogOptions>
+   public class DialogOptions : DialogBase<DialogOptions, Views.DialogOptions>
    {
       private string buildInfo;
 

@@ -4,7 +4,7 @@ using RoadTrip2017.Views;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogPuzzleComplete : DialogBase<DialogPuzzleComplete, global::RoadTrip2017.Views.DialogPuzzleComplete>
+   public class DialogPuzzleComplete : DialogBase<DialogPuzzleComplete, Views.DialogPuzzleComplete>
    {
       public override void Setup()
       {

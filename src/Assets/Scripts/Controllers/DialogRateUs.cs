@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogRateUs : DialogBase<DialogRateUs, global::RoadTrip2017.Views.DialogRateUs>
+   public class DialogRateUs : DialogBase<DialogRateUs, Views.DialogRateUs>
    {
       public enum RateUsResult
       {

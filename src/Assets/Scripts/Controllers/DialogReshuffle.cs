@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogReshuffle : DialogBase<DialogReshuffle, global::RoadTrip2017.Views.DialogReshuffle>
+   public class DialogReshuffle : DialogBase<DialogReshuffle, Views.DialogReshuffle>
    {
       public override void Setup()
       {

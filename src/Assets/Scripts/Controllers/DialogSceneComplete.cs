@@ -7,7 +7,7 @@ using Zenject;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogSceneComplete : DialogBase<DialogSceneComplete, global::RoadTrip2017.Views.DialogSceneComplete>
+   public class DialogSceneComplete : DialogBase<DialogSceneComplete, Views.DialogSceneComplete>
    {
       public float Accuracy { get; set; }
       public int AccuracyBonus { get; set; }

@@ -12,7 +12,7 @@ using Player = RoadTrip2017.Views.Player;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogSelectPlayer : DialogBase<DialogSelectPlayer, global::RoadTrip2017.Views.DialogSelectPlayer>
+   public class DialogSelectPlayer : DialogBase<DialogSelectPlayer, Views.DialogSelectPlayer>
    {
       private static readonly ILogger log = Debug.unityLogger;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogSettings : DialogBase<DialogSettings, global::RoadTrip2017.Views.DialogSettings>
+   public class DialogSettings : DialogBase<DialogSettings, Views.DialogSettings>
    {
       private bool hideVideoSettings;
       private string buildInfo;

@@ -7,7 +7,7 @@ using Zenject;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogSettingsAudio : DialogBase<DialogSettingsAudio, global::RoadTrip2017.Views.DialogSettingsAudio>
+   public class DialogSettingsAudio : DialogBase<DialogSettingsAudio, Views.DialogSettingsAudio>
    {
       [InjectOptional]
       private MusicPlayer musicPlayer;

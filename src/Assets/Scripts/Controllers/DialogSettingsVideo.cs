@@ -9,7 +9,7 @@ using Zenject;
 
 namespace RoadTrip2017.Controllers
 {
-   public class DialogSettingsVideo : DialogBase<DialogSettingsVideo, global::RoadTrip2017.Views.DialogSettingsVideo>
+   public class DialogSettingsVideo : DialogBase<DialogSettingsVideo, Views.DialogSettingsVideo>
    {
       private static readonly ILogger log = Debug.unityLogger;
 

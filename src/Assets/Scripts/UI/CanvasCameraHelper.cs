@@ -6,7 +6,7 @@ namespace RoadTrip2017.UI
 	{
 		public void Start()
 		{
-			Canvas canvas = base.GetComponent<Canvas>();
+			Canvas canvas = GetComponent<Canvas>();
 			if (canvas != null && canvas.worldCamera == null)
 			{
 				canvas.worldCamera = Camera.main;
