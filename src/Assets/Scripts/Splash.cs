@@ -174,8 +174,7 @@ namespace RoadTrip2017
 			}
 
 			/*wait for secs */
-			float delay = splashInfo.Duration;
-			yield return YieldHelpers.Get(delay);
+			yield return YieldHelpers.Get(splashInfo.Duration);
 
 			yield break;
 		}

@@ -310,9 +310,9 @@ namespace RoadTrip2017.Controllers
 				});
 		}
 
-		public UnityEngine.Vector2 GetPosition(Block block, int row, int col) {
-			float x = col*blockSize.x + block.Width*(float)0.5*blockSize.x;
-			float y = row*blockSize.y + block.Height*(float)0.5*blockSize.y;
+		public Vector2 GetPosition(Block block, int row, int col) {
+			float x = col*blockSize.x + block.Width*0.5f*blockSize.x;
+			float y = row*blockSize.y + block.Height*0.5f*blockSize.y;
 			return new Vector2(x, y);
 		}
 

@@ -246,10 +246,6 @@ namespace RoadTrip2017.Controllers
 
 		private bool AttemptShuffle()
 		{
-			var sw = new Stopwatch();
-
-			sw.Start();
-			
 			var attempts = numAttempts;
 			
 			bool result;

@@ -171,8 +171,7 @@ namespace RoadTrip2017.Controllers
         {
             gameManager.IsPuzzleSkipped = wasSkipped;
 
-            bool result = gameManager.Map.Equals("bonusMap");
-            if (result)
+            if (gameManager.Map.Equals("bonusMap"))
             {
                 if (!wasSkipped)
                 {
