@@ -89,7 +89,7 @@ namespace RoadTrip2017.Controllers
          var spacing = layout.spacing;
          var paddingVertical = layout.padding.vertical;
 
-         var height = paddingVertical + playerCells.Count * 100 + (playerCells.Count - 1) * spacing;
+         var height = paddingVertical + playerCells.Count * Views.DialogSelectPlayer.CellHeight + (playerCells.Count - 1) * spacing;
 
          dialogView.Content.sizeDelta =
             new Vector2(dialogView.Content.sizeDelta.x, height);

@@ -10,7 +10,7 @@ namespace RoadTrip2017.Views
 {
 	public class DialogSelectPlayer : UIManager
 	{
-		private const float CellHeight = 100f;
+		public const float CellHeight = 100f;
 
 		[SerializeField] private Button createNewPlayerButton;
 		[SerializeField] private Button selectPlayerButton;
